@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public enum ArrowTypes { North, East, South, West};

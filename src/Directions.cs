@@ -1,0 +1,1 @@
+public enum Directions { None, North, NorthEast, East, SouthEast, South, SouthWest, West, NorthWest };

@@ -1,0 +1,4 @@
+public enum EnemyTypes
+{
+    AshenEyes, CaveSpider, FeralWolf, SnakeAcolyte, UnbornValkyrie, Wisp, GrandValkyrie, Ariadna, EnemyTypesCount
+};

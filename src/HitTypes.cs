@@ -1,0 +1,1 @@
+public enum HitTypes { Miss, Off, Close, Perfect}

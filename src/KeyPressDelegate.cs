@@ -1,0 +1,2 @@
+public delegate void EventDelegate();
+public delegate void KeyPressDelegate();

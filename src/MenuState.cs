@@ -1,0 +1,1 @@
+public enum MenuState { Main, Shards, Consumables, QuestItems, EnemyEncyclopedia, ReturnToStation, Settings, Quit}

@@ -1,0 +1,1 @@
+public enum TrainDirection { GoingLeftOnEnumList, GoingRightOnEnumList} ;

@@ -1,0 +1,1 @@
+public enum TrainStops { FirstStopMarker, WorldsEnd, ForestSouth, CrystalCaverns, ForestNorth, SnowVillage, FinalStopMarker };

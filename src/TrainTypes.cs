@@ -1,0 +1,1 @@
+public enum TrainTypes { Default, Save, Death };

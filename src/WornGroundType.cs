@@ -1,0 +1,1 @@
+public enum WornGroundType { Nothing, LeftRight, UpDown, Both };

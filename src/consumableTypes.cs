@@ -1,0 +1,1 @@
+public enum consumableTypes { weakPotion, potion, strongPotion, AboveOnlyUsedInBattle, attackUp, defenseUp};

@@ -1,0 +1,1 @@
+public enum questItemTypes { UnbornEssence, YoukaiCamera, Glass, SnakeFragment, EssenceOfDenial, EssenceOfHate, EssenceOfDespair, EssenceOfBoredom, EssenceOfLonging, EssenceOfLoneliness }

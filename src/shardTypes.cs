@@ -1,0 +1,1 @@
+public enum shardTypes { death, boredom, despair, denial, hate, longing, loneliness }
