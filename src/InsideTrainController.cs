@@ -64,7 +64,7 @@ public class InsideTrainController : MonoBehaviour {
                         waitOutTime += TrainStationController.TrainStopsTimes[(int)stopPointer];
                         // At the enum's ends the direction flips, so the train bounces between the
                         // end markers.
-                        if (stopPointer == TrainStops.Outskirts)
+                        if (stopPointer == TrainStops.FirstStopMarker)
                         {
                             trainDirectionPointer = TrainDirection.GoingRightOnEnumList;
                             stopPointer+=1;
@@ -126,7 +126,7 @@ public class InsideTrainController : MonoBehaviour {
                 }
                 else
                 {
-                    if (currentStop == TrainStops.Outskirts)
+                    if (currentStop == TrainStops.FirstStopMarker)
                     {
                         currentTrainDirection = TrainDirection.GoingRightOnEnumList;
                         currentStop += 1;

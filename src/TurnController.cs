@@ -372,7 +372,7 @@ public abstract class TurnController : MonoBehaviour
     /// FAIM, Battle and Main Menu are exclusive animator flags; set one true and the other two
     /// false, or the box can head toward two states at once.
     /// </summary>
-    public void EnterFAIM(float delay)
+    public void EnterFAIM(float delay = 0.35f)
     {
         actionBoxAnim.SetBool("FAIM", true);
         actionBoxAnim.SetBool("Battle", false);
@@ -390,7 +390,7 @@ public abstract class TurnController : MonoBehaviour
         DialogueBox.Clear();
     }
 
-    public void EnterMainMenu(float delay)
+    public void EnterMainMenu(float delay = 0.35f)
     {
         actionBoxAnim.SetBool("FAIM", false);
         actionBoxAnim.SetBool("Battle", false);
