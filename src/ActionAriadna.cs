@@ -134,6 +134,9 @@ public class ActionAriadna : MonoBehaviour
         if (index == 1)
         {
             Dialogue.DisplayVNText("My apologies and thanks for everything...But these are no longer enough. I can't hold back my hunger any longer, traveler.", "Ariadna", DialogueBox, true);
+            Game.current.playerPreBattlePosition.SetPosition(PlayerMovement.Instance.transform.position);
+            Game.current.enemyName = transform.name;
+            Game.current.enemyLevelOfOrigin = SceneLoader.Instance.GetCurrentSceneName();
             // Choosing Yes shows the line and then goes straight into loading the battle scene.
             SceneLoader.Instance.LoadIntoScene("Battle - Ariadna");
 

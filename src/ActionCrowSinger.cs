@@ -112,6 +112,6 @@ public class ActionCrowSinger: MonoBehaviour {
         Game.current.currentHealth = Game.current.maxHealth;
 
         Game.current.deathCount++;
-        SceneLoader.Instance.StartCoroutine("LoadIntoScene", "End of World");
+        SceneLoader.Instance.StartCoroutine("LoadIntoScene", "End Of World");
     }
 }

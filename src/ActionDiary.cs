@@ -139,7 +139,6 @@ public class ActionDiary : MonoBehaviour
             yield return new WaitUntil(() => DialogueText.Instance.showingText == false);
             // Rewards are applied while the shard line is still pending, so they are in place even
             // if the last message is skipped.
-            Game.current.triggerUntendedTheatreCompleted = true;
             Game.current.questItems.Add(new QuestItem(questItemTypes.EssenceOfLoneliness));
             Game.current.totalMemoriesCollected++;
             DialogueText.Instance.DisplayText("* You've obtained the Shard of Loneliness", DialogueBox);

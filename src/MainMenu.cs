@@ -44,7 +44,7 @@ public class MainMenu : MonoBehaviour
                                 //Tell the new runtime save where the pictures go on export build
                                 foreach(String file in Directory.GetFiles(Application.persistentDataPath + "/" + Game.current.photoDirectoryName + "S")) 
                                 {                               
-                                    File.Copy(file, Application.persistentDataPath + "/" + Game.current.photoDirectoryName + "\\" + file.Split('\\')[1], true);
+                                    File.Copy(file, Application.persistentDataPath + "/" + Game.current.photoDirectoryName + "/" + Path.GetFileName(file), true);
                                 }
                                 SaveLoad.currentGameIndex = SaveLoad.savedGames.IndexOf(savedGame);
                                 SceneLoader.Instance.StartCoroutine("LoadIntoLastSave",TrainTypes.Save);

@@ -15,7 +15,7 @@ public static class SaveLoad
         //move all pictures to save directory
         foreach (string photo in Directory.GetFiles(Application.persistentDataPath + "/" + Game.current.photoDirectoryName))
         {           
-            File.Copy(photo, Application.persistentDataPath + "/" + Game.current.photoDirectoryName + "S" + '\\' + photo.Split('\\')[1], true);
+            File.Copy(photo, Application.persistentDataPath + "/" + Game.current.photoDirectoryName + "S" + '/' + Path.GetFileName(photo), true);
             File.Delete(photo);
         }
 

@@ -352,6 +352,7 @@ public class SnakeGodCutsceneController : MonoBehaviour
     // Items are added only after their dialogue closes, so the text shows before the inventory
     // changes.
     Game.current.questItems.Add(new QuestItem(questItemTypes.EssenceOfDenial));
+    Game.current.totalMemoriesCollected++;
     Dialogue.DisplayText(DialogueRepo.Instance.GetDialogue(snakeShardDialogueVariable), DialogueBox);
     yield return new WaitUntil(() => !DialogueText.Instance.showingText);
     Game.current.shards.Add(new Shard(shardTypes.denial));

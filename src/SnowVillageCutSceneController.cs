@@ -647,6 +647,8 @@ public class SnowVillageCutSceneController : MonoBehaviour
         // Marked finished before the boss acts. A reload after this point skips to Scene7, even if
         // the fight has not ended.
         Game.current.snowVillageFinishedScene6 = true;
+        // The encounter ignores Action during a cutscene, so the player is released first.
+        PlayerMovement.Instance.inCutscene = false;
         // SendMessage calls Action on any component of the valkyrie. With no receiver it logs an
         // error and the scene carries on.
         grandValkyrie.SendMessage("Action");

@@ -267,6 +267,7 @@ public class TrainController : MonoBehaviour
             // A save stop stays in this scene and replays the arrival on this same train instead
             // of loading the ride scene.
             case TrainTypes.Save:
+                Game.current.currentStop = linkedStationController.trainStop;
                 //Save all the game data
                 SaveLoad.Save();
                 yield return new WaitForSeconds(1);     //small delay to be safe that save went through

@@ -205,7 +205,7 @@ public class TurnControllerAshenEyes : TurnController {
 				} else if (selectionAct == 3) {
 					DialogueBox.DisplayText (ACTOption3Dialogue [ACTOptionIndex [2]]);
 
-					if (ACTOptionIndex [2] < ACTOption3Dialogue.Length - 1) {
+					if (ACTOptionIndex [1] < ACTOption2Dialogue.Length - 1) {
 						ACTOptionIndex [1]++;
 					}
 				} else if (selectionAct == 4) {
