@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -6,27 +7,58 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of every test: a fresh engine and a fresh persistentDataPath, and helpers that step frames
-/// and press keys the way a player would.
+/// Base of every test: a fresh engine, game list and persistentDataPath, and helpers that step
+/// frames and press keys the way a player would. An error or exception the engine logs fails the
+/// test.
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
     protected readonly string dataPath;
+    protected readonly StringWriter log = new StringWriter();
+    protected readonly StringWriter errors = new StringWriter();
+    readonly TextWriter stdout = Console.Out, stderr = Console.Error;
 
     protected SceneTest()
     {
         Engine.Reset();
+        Console.SetOut(log);
+        Console.SetError(errors);
         dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
         UnityEngine.Random.InitState(1);
+        SaveLoad.savedGames = new List<Game>();
+        Game.current = null;
     }
 
     public virtual void Dispose()
     {
+        string logged = errors.ToString();
         Engine.Reset();
+        Console.SetOut(stdout);
+        Console.SetError(stderr);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
         if (Directory.Exists(dataPath))
             Directory.Delete(dataPath, true);
+        Assert.True(logged == "", "the engine logged:\n" + logged);
+    }
+
+    /// <summary>Registers a scene; SceneLoader.LoadIntoScene or SceneManager.LoadScene builds it.</summary>
+    protected static void Scene(string name, Action build)
+    {
+        Engine.RegisterScene(name, build);
+    }
+
+    /// <summary>Goes to a scene through the game's SceneLoader and steps the frame that loads it.</summary>
+    protected static void Load(string name)
+    {
+        World.EnsureLoader();
+        SceneLoader.Instance.LoadIntoScene(name);
+        Engine.Step();
+    }
+
+    protected static string ActiveScene
+    {
+        get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }
     }
 
     protected static void Step(int frames = 1)
@@ -35,15 +67,16 @@ public abstract class SceneTest : IDisposable
             Engine.Step();
     }
 
+    protected static void Seconds(float seconds)
+    {
+        Step((int)Math.Round(seconds * 60));
+    }
+
     /// <summary>Steps until the condition holds; fails after the given number of frames.</summary>
     protected static void StepUntil(Func<bool> condition, int maxFrames = 6000)
     {
-        for (int i = 0; i < maxFrames; i++)
-        {
-            if (condition())
-                return;
+        for (int i = 0; i < maxFrames && !condition(); i++)
             Engine.Step();
-        }
         Assert.True(condition(), "condition not reached in " + maxFrames + " frames");
     }
 
@@ -54,5 +87,28 @@ public abstract class SceneTest : IDisposable
         Engine.Step();
         Input.SetKey(key, false);
         Engine.Step();
+    }
+
+    protected static void Hold(KeyCode key, int frames)
+    {
+        Input.SetKey(key, true);
+        Step(frames);
+        Input.SetKey(key, false);
+    }
+
+    /// <summary>Presses Z until no line is showing: the first Z shows the rest of a line being
+    /// typed, the next one dismisses it. Returns the lines seen.</summary>
+    protected static List<string> ReadAll(World w, int maxLines = 40)
+    {
+        List<string> lines = new List<string>();
+        for (int i = 0; i < maxLines * 3 && DialogueText.Instance.showingText; i++)
+        {
+            if (!DialogueText.Instance.printingText)
+                lines.Add(w.Line.text);
+            Press(KeyCode.Z);
+            Step();
+        }
+        Assert.False(DialogueText.Instance.showingText, "text still showing");
+        return lines;
     }
 }
