@@ -15,11 +15,12 @@ public abstract class SceneTest : IDisposable
 {
     protected readonly string dataPath;
     protected readonly StringWriter log = new StringWriter();
-    protected readonly StringWriter errors = new StringWriter();
+    protected static StringWriter errors = new StringWriter();
     readonly TextWriter stdout = Console.Out, stderr = Console.Error;
 
     protected SceneTest()
     {
+        errors = new StringWriter();
         Engine.Reset();
         Console.SetOut(log);
         Console.SetError(errors);
@@ -77,7 +78,7 @@ public abstract class SceneTest : IDisposable
     {
         for (int i = 0; i < maxFrames && !condition(); i++)
             Engine.Step();
-        Assert.True(condition(), "condition not reached in " + maxFrames + " frames");
+        Assert.True(condition(), "condition not reached in " + maxFrames + " frames\n" + errors);
     }
 
     /// <summary>Holds a key for one frame, then releases it.</summary>

@@ -112,12 +112,7 @@ public class World
         fade.SetClipEvent("FadeIn", 0.5f, "AnimationComplete");
         w.Fader = fader.AddComponent<ScreenFader>();
 
-        w.DialogueBox = Obj("Dialogue Box");
-        w.DialogueBox.tag = "Dialogue Box";
-        w.DialogueBox.AddComponent<Image>();
-        w.Line = TextChild(w.DialogueBox, "Line");
-        w.Speaker = TextChild(w.DialogueBox, "Speaker");
-        w.Dialogue = w.DialogueBox.AddComponent<DialogueText>();
+        w.MakeDialogueBox();
 
         w.Menu = Menu.Build();
 
@@ -159,6 +154,18 @@ public class World
             a.interactLayer = 1 << InteractLayer;
         });
         return w;
+    }
+
+    /// <summary>The box tagged "Dialogue Box" with its DialogueText, a Text for the line and one for the speaker.</summary>
+    public World MakeDialogueBox()
+    {
+        DialogueBox = Obj("Dialogue Box");
+        DialogueBox.tag = "Dialogue Box";
+        DialogueBox.AddComponent<Image>();
+        Line = TextChild(DialogueBox, "Line");
+        Speaker = TextChild(DialogueBox, "Speaker");
+        Dialogue = DialogueBox.AddComponent<DialogueText>();
+        return this;
     }
 
     /// <summary>An object the player can face and press Z at.</summary>
