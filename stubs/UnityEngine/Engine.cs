@@ -169,10 +169,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Calls the message on every started, enabled component of an active object, the
+        /// most recently added first.</summary>
         static void Call(Predicate<Component> ready, string method)
         {
-            foreach (Component c in components.ToArray())
+            Component[] all = components.ToArray();
+            for (int i = all.Length - 1; i >= 0; i--)
             {
+                Component c = all[i];
                 if (c.destroyed || !ready(c) || !c.gameObject.activeInHierarchy)
                     continue;
                 if (c is Behaviour b && !b.enabled)
