@@ -58,11 +58,11 @@ public class RhythmTool : MonoBehaviour
     {
         float[] samples = new float[clip.samples * clip.channels];
         clip.GetData(samples, 0);
-        int hop = Math.Max(1, clip.frequency / framesPerSecond);
+        // Frame i starts at sample i * frequency / 30; the FFT window is the next power of two.
         int size = 1;
-        while (size < hop)
+        while (size * framesPerSecond < clip.frequency)
             size *= 2;
-        TotalFrames = (clip.samples + hop - 1) / hop;
+        TotalFrames = (int)(((long)clip.samples * framesPerSecond + clip.frequency - 1) / clip.frequency);
 
         float[][] magnitudes = new float[3][];
         float[][] flux = new float[3][];
@@ -79,7 +79,7 @@ public class RhythmTool : MonoBehaviour
             double[] block = new double[size];
             for (int i = 0; i < size; i++)
             {
-                int sample = frame * hop + i;
+                long sample = (long)frame * clip.frequency / framesPerSecond + i;
                 if (sample >= clip.samples)
                     break;
                 for (int c = 0; c < clip.channels; c++)

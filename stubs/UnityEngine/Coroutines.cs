@@ -153,10 +153,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Resumes the coroutines that are due, the most recently started first.</summary>
         internal static void RunFramePass()
         {
-            foreach (Coroutine co in running.ToArray())
+            Coroutine[] all = running.ToArray();
+            for (int i = all.Length - 1; i >= 0; i--)
             {
+                Coroutine co = all[i];
                 bool ready;
                 try
                 {
@@ -176,9 +179,10 @@ namespace UnityEngine
 
         internal static void RunEndOfFramePass()
         {
-            foreach (Coroutine co in running.FindAll(c => c.wait is WaitForEndOfFrame))
-                if (!co.done && co.wait is WaitForEndOfFrame)
-                    Advance(co);
+            List<Coroutine> waiting = running.FindAll(c => c.wait is WaitForEndOfFrame);
+            for (int i = waiting.Count - 1; i >= 0; i--)
+                if (!waiting[i].done && waiting[i].wait is WaitForEndOfFrame)
+                    Advance(waiting[i]);
         }
     }
 }

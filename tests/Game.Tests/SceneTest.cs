@@ -99,13 +99,18 @@ public abstract class SceneTest : IDisposable
 
     /// <summary>Presses Z until no line is showing: the first Z shows the rest of a line being
     /// typed, the next one dismisses it. Returns the lines seen.</summary>
-    protected static List<string> ReadAll(World w, int maxLines = 40)
+    protected static List<string> ReadAll(World w)
+    {
+        return ReadAll(w.Line);
+    }
+
+    protected static List<string> ReadAll(UnityEngine.UI.Text line, int maxLines = 40)
     {
         List<string> lines = new List<string>();
         for (int i = 0; i < maxLines * 3 && DialogueText.Instance.showingText; i++)
         {
             if (!DialogueText.Instance.printingText)
-                lines.Add(w.Line.text);
+                lines.Add(line.text);
             Press(KeyCode.Z);
             Step();
         }
