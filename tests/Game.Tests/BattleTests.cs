@@ -276,4 +276,90 @@ public class BattleTests : BattleTest
         Assert.Equal(new List<int> { 15, 30 }, read.beatIndices);
         Assert.Contains(15, read.beats.Keys);
     }
+
+    /// <summary>An arrow held still (not moving by itself) at a point of its flight.</summary>
+    Arrow ArrowInLane(int lane, float remaining, float sinceFinish = -1)
+    {
+        Arrow arrow = World.Obj("Test Arrow", default(Vector3), b.ArrowsParent.transform).AddComponent<Arrow>();
+        arrow.enabled = false;
+        arrow.arrowType = (ArrowTypes)lane;
+        arrow.arrowPath = b.Lanes[lane];
+        arrow.arrowPathTimeInSeconds = 1f;
+        arrow.progress = 1f - remaining;
+        arrow.finishedMoving = sinceFinish >= 0;
+        arrow.timeSinceFinish = sinceFinish;
+        ArrowChecker.Instance.arrows[lane].Add(arrow.gameObject);
+        return arrow;
+    }
+
+    [Fact]
+    public void HitsAreGradedByHowCloseToTheFieldTheKeyComesAndDamageTheEnemyByGrade()
+    {
+        Start(memories: 5);
+        Encounter(Wolf);
+        b.Turn.currentBattleState = BattleState.PlayerAttack;
+        b.Ddr.currentAttacksIndividualArrowDamage = 20;
+
+        Arrow early = ArrowInLane(0, 0.2f);
+        Assert.False(early.WithinHitRange());
+        early.DestroyArrow();
+        foreach (float remaining in new[] { 0.04f, 0.08f, 0.16f })
+            ArrowInLane(1, remaining).HitArrow();
+        foreach (float late in new[] { 0.03f, 0.07f, 0.15f })
+            ArrowInLane(2, 0, late).HitArrow();
+
+        Assert.Equal(2, b.Count(HitTypes.Perfect));
+        Assert.Equal(2, b.Count(HitTypes.Close));
+        Assert.Equal(2, b.Count(HitTypes.Off));
+        Assert.Empty(ArrowChecker.Instance.arrows[1]);
+        Step();
+        Assert.Equal("90/160 HP", b.EnemyHP.text);
+        Assert.Empty(b.Arrows());
+
+        CharacterManager.Instance.DamageEnemy(500);
+        Assert.Equal(BattleState.EnemyDead, b.Turn.currentBattleState);
+        Step();
+        Assert.Equal("0/160 HP", b.EnemyHP.text);
+    }
+
+    [Fact]
+    public void InTheEnemysAttackAPerfectCostsNothingAndWorseGradesCostMore()
+    {
+        Game game = Start();
+        Encounter(Wolf);
+        b.Turn.currentBattleState = BattleState.EnemyAttack;
+        b.Ddr.currentAttacksIndividualArrowDamage = 20;
+        int[] costs = new int[4];
+        float[] remaining = { -1, 0.16f, 0.08f, 0.02f };
+        for (int grade = 0; grade < 4; grade++)
+        {
+            int before = game.currentHealth;
+            if (grade == (int)HitTypes.Miss)
+                ArrowChecker.Instance.CauseMissEffect(ArrowTypes.West);
+            else
+                ArrowInLane(3, remaining[grade]).HitArrow();
+            costs[grade] = before - game.currentHealth;
+        }
+        Assert.Equal(new[] { 20, 15, 10, 0 }, costs);
+
+        CharacterManager.Instance.DamagePlayer(500);
+        Assert.Equal(0, game.currentHealth);
+        Assert.Equal(BattleState.PlayerDead, b.Turn.currentBattleState);
+        Step();
+        Assert.Equal("0/200 HP", b.PlayerHP.text);
+    }
+
+    [Fact]
+    public void TheGrabBagDrawsEveryAttackBeforeRepeatingOne()
+    {
+        Phase phase = new Phase { attackGrabbag = new[] { 0, 1, 2, 3 } };
+        for (int round = 0; round < 3; round++)
+        {
+            List<int> drawn = new List<int>();
+            for (int i = 0; i < 4; i++)
+                drawn.Add(phase.GetGrabbagAttackIndex());
+            drawn.Sort();
+            Assert.Equal(new List<int> { 0, 1, 2, 3 }, drawn);
+        }
+    }
 }
