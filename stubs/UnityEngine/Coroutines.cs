@@ -153,13 +153,11 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Resumes the coroutines that are due, the most recently started first.</summary>
+        /// <summary>Resumes the coroutines that are due, in the order they were started.</summary>
         internal static void RunFramePass()
         {
-            Coroutine[] all = running.ToArray();
-            for (int i = all.Length - 1; i >= 0; i--)
+            foreach (Coroutine co in running.ToArray())
             {
-                Coroutine co = all[i];
                 bool ready;
                 try
                 {
@@ -179,10 +177,9 @@ namespace UnityEngine
 
         internal static void RunEndOfFramePass()
         {
-            List<Coroutine> waiting = running.FindAll(c => c.wait is WaitForEndOfFrame);
-            for (int i = waiting.Count - 1; i >= 0; i--)
-                if (!waiting[i].done && waiting[i].wait is WaitForEndOfFrame)
-                    Advance(waiting[i]);
+            foreach (Coroutine co in running.FindAll(c => c.wait is WaitForEndOfFrame))
+                if (!co.done && co.wait is WaitForEndOfFrame)
+                    Advance(co);
         }
     }
 }

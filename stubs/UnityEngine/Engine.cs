@@ -29,7 +29,8 @@ namespace UnityEngine
         }
 
         /// <summary>Runs one frame: scene load, Start, Update, coroutines, physics messages,
-        /// LateUpdate, OnGUI, end-of-frame coroutines, destroys, then time moves on.</summary>
+        /// LateUpdate, OnGUI, end-of-frame coroutines, destroys, then time moves on. As in Unity,
+        /// objects destroyed before rendering are gone by the time end-of-frame coroutines run.</summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
             FrameCount++;
@@ -45,6 +46,7 @@ namespace UnityEngine
             GUILayout.BeginFrame();
             Call(c => c.started, "OnGUI");
             GUILayout.EndFrame();
+            ProcessDestroys();
             Coroutines.RunEndOfFramePass();
             ProcessDestroys();
             AudioSource.AdvanceAll(deltaTime);

@@ -217,7 +217,7 @@ public class BattleTests : BattleTest
         ReadAll(b.Line);
         PlayAttack(Perfect);
         Assert.Equal(BattleState.EnemyDead, b.Turn.currentBattleState);
-        Assert.Equal(new List<string> { "* The wolf tries to limp away but you strike it down" }, ReadAll(b.Line));
+        Assert.Equal(new List<string> { "* The wolf tries to limp away but you strike it down" }, ReadNext(b.Line));
         StepUntil(() => ActiveScene == "Forest", 200);
         Step(3);
         Assert.Equal(new Vector3(0.2f, 0, 0), w.Player.transform.position);
@@ -248,7 +248,7 @@ public class BattleTests : BattleTest
         PlayAttack(Miss);
         Assert.Equal(BattleState.PlayerDead, b.Turn.currentBattleState);
         Assert.Equal(0, game.currentHealth);
-        Assert.Equal(new List<string> { "* In a moment of weakness the wolf grabs you and tears your flesh apart" }, ReadAll(b.Line));
+        Assert.Equal(new List<string> { "* In a moment of weakness the wolf grabs you and tears your flesh apart" }, ReadNext(b.Line));
         StepUntil(() => ActiveScene == "World's End Station", 200);
         Assert.Equal(200, game.currentHealth);
         Assert.Equal(2, game.deathCount);

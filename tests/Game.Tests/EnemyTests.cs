@@ -208,7 +208,7 @@ public class EnemyTests : BattleTest
         Press(KeyCode.Z);
         ReadAll(b.Line);
         PlayAttack(Perfect);
-        Assert.Equal(new List<string> { "* You beat the machine so badly, it shuts off again" }, ReadAll(b.Line));
+        Assert.Equal(new List<string> { "* You beat the machine so badly, it shuts off again" }, ReadNext(b.Line));
         StepUntil(() => ActiveScene == "World's End Station", 200);
         Step(2);
 

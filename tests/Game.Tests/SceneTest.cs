@@ -104,6 +104,13 @@ public abstract class SceneTest : IDisposable
         return ReadAll(w.Line);
     }
 
+    /// <summary>Waits for the next line to show, then reads it and any that follow.</summary>
+    protected static List<string> ReadNext(UnityEngine.UI.Text line)
+    {
+        StepUntil(() => DialogueText.Instance.showingText, 600);
+        return ReadAll(line);
+    }
+
     protected static List<string> ReadAll(UnityEngine.UI.Text line, int maxLines = 40)
     {
         List<string> lines = new List<string>();
