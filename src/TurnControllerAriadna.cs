@@ -402,8 +402,11 @@ public class TurnControllerAriadna : TurnController
                 battleTransMat.SetFloat("_Cutoff", 0);
 
                 Game.current.currentHealth = Game.current.maxHealth;
-                // Sends the player back to the last save with a Death transition. Unlike the base
-                // version, deathCount is not raised here.
+                // Sends the player back to the last save with a Death transition: the game as it
+                // was saved, in the scene it was saved in. Unlike the base version, deathCount is
+                // not raised here.
+                SaveLoad.Load();
+                Game.current = SaveLoad.savedGames[SaveLoad.currentGameIndex];
                 SceneLoader.Instance.StartCoroutine("LoadIntoLastSave", TrainTypes.Death);
                 break;
 
