@@ -124,4 +124,24 @@ public abstract class SceneTest : IDisposable
         Assert.False(DialogueText.Instance.showingText, "text still showing");
         return lines;
     }
+
+    /// <summary>Steps a scene that runs by itself, pressing Z through each line it shows, until it
+    /// is done. Returns the lines seen.</summary>
+    protected static List<string> PlayThrough(UnityEngine.UI.Text line, Func<bool> done, int maxFrames = 12000)
+    {
+        List<string> lines = new List<string>();
+        for (int i = 0; i < maxFrames && !done(); i++)
+        {
+            if (DialogueText.Instance.showingText)
+            {
+                if (!DialogueText.Instance.printingText)
+                    lines.Add(line.text);
+                Press(KeyCode.Z);
+            }
+            else
+                Step();
+        }
+        Assert.True(done(), "scene not done; lines seen:\n" + string.Join("\n", lines) + "\n" + errors);
+        return lines;
+    }
 }
