@@ -58,7 +58,7 @@ namespace UnityEngine
                 playing.Add(this);
         }
 
-        public void Stop()
+        internal void Stop()
         {
             isPlaying = false;
             playing.Remove(this);

@@ -76,16 +76,6 @@ namespace UnityEngine
                 go.transform.root.gameObject.persistent = true;
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return CloneObject(original, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return CloneObject(original, position);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)CloneObject(original, null);
@@ -123,12 +113,6 @@ namespace UnityEngine
                         found.Add(t);
             }
             return found.ToArray();
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
         }
     }
 }

@@ -32,8 +32,6 @@ namespace UnityEngine
 
         internal virtual Bounds WorldBounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
-        public Bounds bounds { get { return WorldBounds; } }
-
         internal bool Live
         {
             get { return !destroyed && enabled && gameObject.activeInHierarchy; }
@@ -60,7 +58,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public struct RaycastHit2D
@@ -68,7 +65,6 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Transform transform { get { return collider.transform; } }
         public float distance { get; internal set; }
-        public Vector2 point { get; internal set; }
     }
 
     public static class Physics2D
@@ -119,7 +115,7 @@ namespace UnityEngine
             {
                 float? t = Entry(c.WorldBounds, origin, dir, distance);
                 if (t.HasValue)
-                    hits.Add(new RaycastHit2D { collider = c, distance = t.Value, point = origin + dir * t.Value });
+                    hits.Add(new RaycastHit2D { collider = c, distance = t.Value });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();

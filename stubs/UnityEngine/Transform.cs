@@ -18,7 +18,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
+        internal Transform root
         {
             get { return parentTransform == null ? this : parentTransform.root; }
         }
@@ -35,7 +35,7 @@ namespace UnityEngine
             set { scale = value; }
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return parentTransform == null ? scale : Vector3.Scale(parentTransform.lossyScale, scale); }
         }
@@ -51,7 +51,7 @@ namespace UnityEngine
             return position + Vector3.Scale(lossyScale, point);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 point)
+        internal Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 s = lossyScale, d = point - position;
             return new Vector3(Divide(d.x, s.x), Divide(d.y, s.y), Divide(d.z, s.z));
