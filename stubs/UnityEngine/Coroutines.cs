@@ -52,7 +52,6 @@ namespace UnityEngine
         internal object wait;
         internal int yieldFrame;
         internal double resumeTime;
-        internal Coroutine parent;
     }
 
     internal static class Coroutines
