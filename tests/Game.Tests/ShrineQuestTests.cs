@@ -9,12 +9,6 @@ public class ShrineQuestTests : SceneTest
     GameObject[] wisps, possessed;
     GameObject questStart, largeWisp;
 
-    static BezierSpline Path(string name, Vector3 from, Vector3 to)
-    {
-        Vector3 step = (to - from) / 3;
-        return World.Spline(name, from, from + step, from + 2 * step, to);
-    }
-
     void RegisterCherryBlossom()
     {
         Scene("Forest", () =>
@@ -33,7 +27,7 @@ public class ShrineQuestTests : SceneTest
                 wisps[i] = World.Obj("Wisp " + i, default(Vector3), group.transform);
                 wisps[i].AddComponent<Animator>();
                 wisps[i].AddComponent<SpriteRenderer>();
-                runaway[i] = Path("Runaway " + i, Vector3.zero, new Vector3(2 * i - 4, 4, 0));
+                runaway[i] = World.StraightSpline("Runaway " + i, Vector3.zero, new Vector3(2 * i - 4, 4, 0));
                 possessed[i] = World.Obj("Possessed " + i, new Vector3(2 * i - 4, 4, 0));
                 possessed[i].layer = World.InteractLayer;
                 possessed[i].AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
@@ -134,7 +128,7 @@ public class ShrineQuestTests : SceneTest
             guards = new GameObject[2];
             for (int i = 0; i < 2; i++)
             {
-                BezierSpline path = Path("Guard Path " + i, new Vector3(10, i, 0), new Vector3(12, i, 0));
+                BezierSpline path = World.StraightSpline("Guard Path " + i, new Vector3(10, i, 0), new Vector3(12, i, 0));
                 guards[i] = World.Obj("Guard " + i, new Vector3(10, i, 0), w.Locator.transform);
                 guards[i].AddComponent<SerializedObject>();
                 guards[i].AddComponent<Animator>();

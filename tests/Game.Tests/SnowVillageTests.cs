@@ -12,12 +12,6 @@ public class SnowVillageTests : SceneTest
     ParticleSystem flakes;
     Transform cart1, cart2;
 
-    static BezierSpline Path(string name, Vector3 from, Vector3 to)
-    {
-        Vector3 step = (to - from) / 3;
-        return World.Spline(name, from, from + step, from + 2 * step, to);
-    }
-
     void Register(Game game)
     {
         Scene("Snow Village", () =>
@@ -37,7 +31,7 @@ public class SnowVillageTests : SceneTest
             NPCMovement[] walkers = new NPCMovement[6];
             for (int i = 0; i < 6; i++)
             {
-                BezierSpline path = Path("Valkyrie Path " + i, new Vector3(10 + i, 0, 0), new Vector3(10 + i, 2, 0));
+                BezierSpline path = World.StraightSpline("Valkyrie Path " + i, new Vector3(10 + i, 0, 0), new Vector3(10 + i, 2, 0));
                 enemies[i] = World.Obj("Valkyrie " + i, new Vector3(20, i, 0), w.Locator.transform);
                 enemies[i].AddComponent<SerializedObject>();
                 enemies[i].AddComponent<Animator>();
@@ -55,7 +49,7 @@ public class SnowVillageTests : SceneTest
             valkyrie.AddComponent<SerializedObject>();
             valkyrie.AddComponent<Animator>();
             valkyrie.AddComponent<SpriteRenderer>();
-            BezierSpline valkyriePath = Path("Grand Path", new Vector3(0, -14, 0), new Vector3(1, -14, 0));
+            BezierSpline valkyriePath = World.StraightSpline("Grand Path", new Vector3(0, -14, 0), new Vector3(1, -14, 0));
             World.Add<NPCMovement>(valkyrie, n => n.path = valkyriePath);
             World.Add<ActionEnemyEncounter>(valkyrie, a =>
             {
@@ -91,11 +85,11 @@ public class SnowVillageTests : SceneTest
                 c.toggledTriggers = new[] { triggers[3], triggers[4], triggers[5] };
                 c.allTriggers = triggers;
                 c.snow = new[] { flakes };
-                c.ghostGirlPath1 = Path("Girl Path 1", new Vector3(0, 5, 0), new Vector3(0, 1, 0));
-                c.ghostGirlPath2 = Path("Girl Path 2", new Vector3(2, 0, 0), new Vector3(6, 0, 0));
-                c.ghostGirlPath3 = Path("Girl Path 3", new Vector3(6, 0, 0), new Vector3(6, 4, 0));
-                c.ghostGirlPath7 = Path("Girl Path 7", new Vector3(0, -15, 0), new Vector3(0, -12, 0));
-                c.cameraPanPath = Path("Pan", new Vector3(0, 0, 0), new Vector3(10, 0, 0));
+                c.ghostGirlPath1 = World.StraightSpline("Girl Path 1", new Vector3(0, 5, 0), new Vector3(0, 1, 0));
+                c.ghostGirlPath2 = World.StraightSpline("Girl Path 2", new Vector3(2, 0, 0), new Vector3(6, 0, 0));
+                c.ghostGirlPath3 = World.StraightSpline("Girl Path 3", new Vector3(6, 0, 0), new Vector3(6, 4, 0));
+                c.ghostGirlPath7 = World.StraightSpline("Girl Path 7", new Vector3(0, -15, 0), new Vector3(0, -12, 0));
+                c.cameraPanPath = World.StraightSpline("Pan", new Vector3(0, 0, 0), new Vector3(10, 0, 0));
                 c.cameraPanPathTarget = panTarget;
                 c.scene1StandingPoint = new Vector3(0, 0, 0);
                 c.scene2StandingPoint = new Vector3(2, -1, 0);

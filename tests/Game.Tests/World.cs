@@ -81,6 +81,13 @@ public class World
         });
     }
 
+    /// <summary>A spline running straight from one point to another.</summary>
+    public static BezierSpline StraightSpline(string name, Vector3 from, Vector3 to)
+    {
+        Vector3 step = (to - from) / 3;
+        return Spline(name, from, from + step, from + 2 * step, to);
+    }
+
     public static void EnsureLoader()
     {
         if (SceneLoader.Instance == null)
