@@ -11,12 +11,12 @@ namespace UnityEngine
     internal static class Messages
     {
         const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, bool, Type), MethodInfo> cache = new Dictionary<(Type, string, bool, Type), MethodInfo>();
 
         /// <summary>Most-derived method of that name that takes the value (or none), or null.</summary>
         static MethodInfo Find(Type type, string name, object value, bool hasValue)
         {
-            string key = type.AssemblyQualifiedName + "|" + name + "|" + hasValue + "|" + (value == null ? "" : value.GetType().FullName);
+            (Type, string, bool, Type) key = (type, name, hasValue, value == null ? null : value.GetType());
             if (cache.TryGetValue(key, out MethodInfo cached))
                 return cached;
             MethodInfo found = null;
