@@ -39,12 +39,12 @@ namespace UnityEngine
             if (pendingScene != null)
                 CompleteSceneLoad();
             RunStarts();
-            Call(c => c.started, "Update");
+            Call("Update");
             Coroutines.RunFramePass();
             Physics2D.SendContactMessages();
-            Call(c => c.started, "LateUpdate");
+            Call("LateUpdate");
             GUILayout.BeginFrame();
-            Call(c => c.started, "OnGUI");
+            Call("OnGUI");
             GUILayout.EndFrame();
             ProcessDestroys();
             Coroutines.RunEndOfFramePass();
@@ -173,13 +173,13 @@ namespace UnityEngine
 
         /// <summary>Calls the message on every started, enabled component of an active object, the
         /// most recently added first.</summary>
-        static void Call(Predicate<Component> ready, string method)
+        static void Call(string method)
         {
             Component[] all = components.ToArray();
             for (int i = all.Length - 1; i >= 0; i--)
             {
                 Component c = all[i];
-                if (c.destroyed || !ready(c) || !c.gameObject.activeInHierarchy)
+                if (c.destroyed || !c.started || !c.gameObject.activeInHierarchy)
                     continue;
                 if (c is Behaviour b && !b.enabled)
                     continue;
