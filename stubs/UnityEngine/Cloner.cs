@@ -110,7 +110,6 @@ namespace UnityEngine
             if (!source.activeSelf)
                 clone.SetActive(false);
             map[source] = clone;
-            map[source.transform] = clone.transform;
             if (source.transform is RectTransform)
                 clone.transform.ToRectTransform();
             map[source.transform] = clone.transform;

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> ComponentList = new List<Component>();
         internal bool persistent;
-        internal string sceneName;
         bool active = true;
 
         public string tag = "Untagged";
@@ -20,7 +19,6 @@ namespace UnityEngine
         public GameObject(string name)
         {
             this.name = name;
-            sceneName = Engine.ActiveSceneName;
             Transform t = new Transform();
             t.Attach(this);
             ComponentList.Add(t);
