@@ -11,7 +11,7 @@ public class AnalogClock : MonoBehaviour
     public float curMinute;
 
     // Game minutes that pass in one real second.
-    private const float minutesPerSecond = 1f;
+    private const float minutesPerSecond = 0.5f;
     private bool worldEnded;
 
     void Awake()

@@ -109,7 +109,7 @@ public class MenuTests : SceneTest
         Choose(menu, "Return to World's End Train Station");
         Assert.Equal(new List<string> { "Back to Menu", "Return to World's End Train Station" }, menu.BlockLabels());
         Assert.Equal("Are you sure?", Controller.descriptionHeaderText.text);
-        Seconds(2);
+        Seconds(4);
         Choose(menu, "Return to World's End Train Station");
         Step();
 

@@ -85,7 +85,7 @@ public class TrainTests : SceneTest
         Load("Forest");
         Assert.Equal("* The next train will arrive at 7:15", Signboard());
 
-        StepUntil(() => Stations.TrainAt(station) != null, 120);
+        StepUntil(() => Stations.TrainAt(station) != null, 180);
         TrainController first = Stations.TrainAt(station);
         Assert.True(w.Clock.curMinute >= 7 * 60 + 15);
         Assert.True(first.transform.position.x > 0);
@@ -96,12 +96,12 @@ public class TrainTests : SceneTest
         Assert.True(first.GetComponentInChildren<Animator>().GetBool("Stopped"));
         Assert.Equal("* The next train will arrive at 7:30", Signboard());
 
-        StepUntil(() => !Door(first).enabled, 600);
+        StepUntil(() => !Door(first).enabled, 1200);
         Assert.True(w.Clock.curMinute >= 7 * 60 + 20 && w.Clock.curMinute < 7 * 60 + 21);
         Assert.False(first.GetComponentInChildren<Animator>().GetBool("Stopped"));
         StepUntil(() => first == null, 600);
 
-        StepUntil(() => Stations.TrainAt(station) != null, 900);
+        StepUntil(() => Stations.TrainAt(station) != null, 1800);
         Assert.True(Stations.TrainAt(station).transform.position.x < 0);
     }
 
@@ -114,7 +114,7 @@ public class TrainTests : SceneTest
         Assert.Equal(12, station.nextTrainHour);
         Assert.Equal(0, station.nextTrainMinute);
 
-        Seconds(3);
+        Seconds(6);
         Assert.True(w.Clock.curMinute > 12 * 60);
         Assert.Null(Stations.TrainAt(station));
     }
@@ -125,7 +125,7 @@ public class TrainTests : SceneTest
         World.NewGame().recentTimeForGame = 24 * 60 - 1;
         StationScene("Forest", TrainStops.ForestSouth, Vector3.zero);
         Load("Forest");
-        Seconds(0.9f);
+        Seconds(1.9f);
         Assert.Equal("Forest", ActiveScene);
         Seconds(0.2f);
         Assert.Equal("End Of World", ActiveScene);
@@ -133,19 +133,15 @@ public class TrainTests : SceneTest
     }
 
     [Fact]
-    public void BoardingATrainRidesToTheNextUnlockedStopAndGetsOffThere()
+    public void BoardingATrainRidesPastTheNextStopAndGetsOffAtTheOneAfter()
     {
         Game game = World.NewGame();
         game.triggerWorldsEndIntro = true;
         game.recentTimeForGame = 7 * 60 + 15;
-        StationScene("Forest", TrainStops.ForestSouth, new Vector3(0, -1.3f, 0), fromLeft: true);
+        TrainStationController north = null;
+        StationScene("Forest", TrainStops.ForestSouth, new Vector3(0, -1.3f, 0), () =>
+            north = Stations.Build(TrainStops.ForestNorth, new Vector3(30, 0, 0)), fromLeft: true);
         InsideTrainScene();
-        TrainStationController caverns = null;
-        Scene("Crystal Flowers Cavern - Entrance", () =>
-        {
-            w = World.Overworld(new Vector3(5, 5, 0), clock: true);
-            caverns = Stations.Build(TrainStops.CrystalCaverns, Vector3.zero);
-        });
         Load("Forest");
         StepUntil(() => Stations.TrainAt(station) != null && Door(Stations.TrainAt(station)).enabled, 400);
 
@@ -159,21 +155,27 @@ public class TrainTests : SceneTest
         int boarded = Game.current.recentTimeForGame;
         Assert.Equal(boarded, (int)w.Clock.curMinute);
 
-        StepUntil(() => inside.currentStop == TrainStops.CrystalCaverns, 400);
+        StepUntil(() => inside.currentStop == TrainStops.CrystalCaverns, 800);
         Assert.Equal(boarded + 5, (int)w.Clock.curMinute);
         StepUntil(() => w.Line.text == "* You've arrived at the CrystalCaverns Train Stop", 120);
         Assert.False(w.Dialogue.showingText);
         Assert.True(inside.GetComponent<BoxCollider2D>().enabled);
         Assert.False(inside.camera.GetComponent<ScreenShake>().enabled);
+        StepUntil(() => !inside.GetComponent<BoxCollider2D>().enabled, 400);
 
+        // The next leg is 5 minutes too, and its stop keeps the doors open as long.
+        StepUntil(() => inside.currentStop == TrainStops.ForestNorth, 800);
+        Assert.Equal(boarded + 10, (int)w.Clock.curMinute);
+        Seconds(InsideTrainController.stopTime - 0.5f);
+        Assert.True(inside.GetComponent<BoxCollider2D>().enabled);
         w.PlayerAnim.SetFloat("input_y", 1);
         Press(KeyCode.Z);
         Step(2);
-        Assert.Equal("Crystal Flowers Cavern - Entrance", ActiveScene);
+        Assert.Equal("Forest", ActiveScene);
         Assert.True(w.Player.activeSelf);
-        Assert.Equal(caverns.playerArriveLocation, w.Player.transform.position);
-        TrainController arrival = Stations.TrainAt(caverns);
-        StepUntil(() => arrival == null, 600);
+        Assert.Equal(north.playerArriveLocation, w.Player.transform.position);
+        TrainController arrival = Stations.TrainAt(north);
+        StepUntil(() => arrival == null, 1200);
     }
 
     [Fact]
@@ -230,7 +232,7 @@ public class TrainTests : SceneTest
         Assert.Equal(new List<string> { "* A ticket with a small heart pops out of the machine.\n * A Save Train will arrive soon" }, ReadAll(w));
         Assert.Equal(TrainTypes.Save, station.nextTrainType);
 
-        StepUntil(() => Stations.TrainAt(station) != null && Door(Stations.TrainAt(station)).enabled, 1200);
+        StepUntil(() => Stations.TrainAt(station) != null && Door(Stations.TrainAt(station)).enabled, 2400);
         TrainController train = Stations.TrainAt(station);
         Assert.Equal(TrainTypes.Save, train.trainType);
         int departure = (int)w.Clock.curMinute + 3;
@@ -241,7 +243,7 @@ public class TrainTests : SceneTest
         StepUntil(() => File.Exists(dataPath + "/savedGames.hymn"), 600);
         Assert.Equal(TrainStops.ForestNorth, Game.current.currentStop);
 
-        StepUntil(() => w.Player.activeSelf, 900);
+        StepUntil(() => w.Player.activeSelf, 1800);
         Assert.True(w.Clock.curMinute > departure);
         Assert.Equal(station.playerArriveLocation, w.Player.transform.position);
         Assert.Equal("Forest", ActiveScene);
@@ -296,7 +298,7 @@ public class TrainTests : SceneTest
         Assert.True(File.Exists(dataPath + "/savedGames.hymn"));
 
         StepUntil(() => deathTrain == null, 600);
-        StepUntil(() => Stations.TrainAt(station) != null, 60 * 30);
+        StepUntil(() => Stations.TrainAt(station) != null, 60 * 60);
         Assert.Equal(TrainTypes.Default, Stations.TrainAt(station).trainType);
     }
 
