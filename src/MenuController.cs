@@ -87,10 +87,10 @@ public class MenuController : MonoBehaviour
                 // open.
                 iconLeftText.text = "LVL\n" + Game.current.level;
                 iconRightText.text = "HP\n" + Game.current.currentHealth + "/" + Game.current.maxHealth;
-                // Main sets the side sprites but never reactivates the side images that submenus
-                // turn off.
                 iconLeftImage.sprite = valueCircle;
                 iconRightImage.sprite = valueCircle;
+                iconLeftImage.gameObject.SetActive(true);
+                iconRightImage.gameObject.SetActive(true);
                 MenuControlLinesController.menuControlLinesController.xLine.gameObject.SetActive(false);
                 break;
             case MenuState.Shards:

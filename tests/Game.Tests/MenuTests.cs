@@ -67,6 +67,8 @@ public class MenuTests : SceneTest
         Press(KeyCode.X);
         Assert.Equal("Main Menu", Controller.listHeaderText.text);
         Assert.Equal(0f, menu.Grid.transform.localPosition.y);
+        Assert.True(Controller.iconLeftImage.gameObject.activeSelf);
+        Assert.True(Controller.iconRightImage.gameObject.activeSelf);
         Choose(menu, "Settings");
         Assert.Equal("Settings", Controller.listHeaderText.text);
         Assert.Empty(menu.BlockLabels());
