@@ -26,6 +26,7 @@ public class TurnControllerTutorialMachine : TurnController
 	List<Consumable> consumables;
 	List<Shard> shards;
 	int prevHealth;
+	int prevTotalShardsEquipped;
 
 	/// <summary>
 	/// Latches true once an enemy or player arrow attack has been seen running, so a step can wait
@@ -112,6 +113,7 @@ public class TurnControllerTutorialMachine : TurnController
 		Game.current.shards.Clear();
 		Game.current.shards.AddRange(shards);
 		Game.current.currentHealth = prevHealth;
+		Game.current.totalShardsEquipped = prevTotalShardsEquipped;
 	}
 
 	/// <summary>
@@ -238,6 +240,7 @@ public class TurnControllerTutorialMachine : TurnController
 
 		shards = new List<Shard>();
 		shards.AddRange(Game.current.shards);
+		prevTotalShardsEquipped = Game.current.totalShardsEquipped;
 		Game.current.shards.Clear();
 		Game.current.shards.Add(new Shard(shardTypes.death));
 

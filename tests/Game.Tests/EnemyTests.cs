@@ -151,6 +151,7 @@ public class EnemyTests : BattleTest
     {
         game = World.NewGame();
         game.shards.Add(new Shard(shardTypes.death));
+        int equipped = game.totalShardsEquipped;
         game.currentHealth = 120;
         List<Consumable> ownItems = new List<Consumable>(game.consumables);
         game.enemyLevelOfOrigin = "World's End Station";
@@ -215,5 +216,6 @@ public class EnemyTests : BattleTest
         Assert.Equal(120, game.currentHealth);
         Assert.Equal(ownItems, game.consumables);
         Assert.Equal(shardTypes.death, Assert.Single(game.shards).type);
+        Assert.Equal(equipped, game.totalShardsEquipped);
     }
 }
