@@ -92,17 +92,17 @@ public class DynamicLoader : MonoBehaviour
         });
 
         xSmallIndex = 0;
-        // Moves past every object left of the range; the positive infinity sentinel stops this
-        // loop.
-        while (Mathf.Abs(trackingTransform.position.x - xList[xSmallIndex].xValue) > xLoadDistance)
+        // Moves past every object left of the range; the first object in range or right of the
+        // player stops this loop, at the latest the positive infinity sentinel.
+        while (xList[xSmallIndex].xValue < trackingTransform.position.x && Mathf.Abs(trackingTransform.position.x - xList[xSmallIndex].xValue) > xLoadDistance)
         {
             xList[xSmallIndex].trans.gameObject.SetActive(false);
             xSmallIndex+=1;
         }
         xLargeIndex = xList.Count - 1;
-        // Trims the right end the same way; the negative infinity sentinel sits at index 0 and
+        // Trims the right end the same way; at the latest the negative infinity sentinel at index 0
         // stops it.
-        while (Mathf.Abs(trackingTransform.position.x - xList[xLargeIndex].xValue) > xLoadDistance)
+        while (xList[xLargeIndex].xValue > trackingTransform.position.x && Mathf.Abs(trackingTransform.position.x - xList[xLargeIndex].xValue) > xLoadDistance)
         {
             xList[xLargeIndex].trans.gameObject.SetActive(false);
             xLargeIndex-=1;
@@ -115,13 +115,13 @@ public class DynamicLoader : MonoBehaviour
         }
 
         ySmallIndex = 0;
-        while (Mathf.Abs(trackingTransform.position.y - yList[ySmallIndex].yValue) > yLoadDistance)
+        while (yList[ySmallIndex].yValue < trackingTransform.position.y && Mathf.Abs(trackingTransform.position.y - yList[ySmallIndex].yValue) > yLoadDistance)
         {
             yList[ySmallIndex].trans.gameObject.SetActive(false);
             ySmallIndex+=1;
         }
         yLargeIndex = yList.Count - 1;
-        while (Mathf.Abs(trackingTransform.position.y - yList[yLargeIndex].yValue) > yLoadDistance)
+        while (yList[yLargeIndex].yValue > trackingTransform.position.y && Mathf.Abs(trackingTransform.position.y - yList[yLargeIndex].yValue) > yLoadDistance)
         {
             yList[yLargeIndex].trans.gameObject.SetActive(false);
             yLargeIndex-=1;

@@ -275,7 +275,7 @@ public class PuzzleAndEffectTests : SceneTest
     [Fact]
     public void LoadersHideFarObjectsAndShowThemWhenThePlayerComesNear()
     {
-        GameObject near = null, far = null, nearFast = null, farFast = null;
+        GameObject near = null, far = null, nearFast = null, farFast = null, lone = null;
         Enter("Forest", () =>
         {
             DynamicLoader loader = World.Obj("Loader").AddComponent<DynamicLoader>();
@@ -287,7 +287,12 @@ public class PuzzleAndEffectTests : SceneTest
             GameObject rocks = World.Obj("Rocks", default(Vector3), fast.transform);
             nearFast = World.Obj("Near Rock", new Vector3(0, 5, 0), rocks.transform);
             farFast = World.Obj("Far Rock", new Vector3(60, 5, 0), rocks.transform);
+
+            // Nothing of this loader is in range on either axis at start.
+            DynamicLoader emptyAtStart = World.Obj("Empty Loader").AddComponent<DynamicLoader>();
+            lone = World.Obj("Lone Rock", new Vector3(40, 30, 0), World.Obj("Boulders", default(Vector3), emptyAtStart.transform).transform);
         });
+        Assert.False(lone.activeSelf);
         Assert.True(near.activeSelf);
         Assert.False(far.activeSelf);
         Assert.True(nearFast.activeSelf);
@@ -299,5 +304,13 @@ public class PuzzleAndEffectTests : SceneTest
         Assert.True(far.activeSelf);
         Assert.False(nearFast.activeSelf);
         Assert.True(farFast.activeSelf);
+        Assert.False(lone.activeSelf);
+
+        w.Player.transform.position = new Vector3(50, 25, 0);
+        Step(4);
+        Assert.True(lone.activeSelf);
+        w.Player.transform.position = Vector3.zero;
+        Step(4);
+        Assert.False(lone.activeSelf);
     }
 }
