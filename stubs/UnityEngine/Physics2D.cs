@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine, not Unity's code: box colliders, point/area/ray queries that honour
-// layer masks, and the trigger and collision messages. There is no physics solver: nothing is
-// pushed apart, overlapping boxes only send messages.
+// layer masks, and the trigger and collision messages. There is no physics solver: the only
+// response is that a body with a Rigidbody2D is moved back out of the solid colliders it runs into.
 using System;
 using System.Collections.Generic;
 
@@ -54,6 +54,11 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Marks a body that solid colliders keep out (no velocities or forces).</summary>
+    public class Rigidbody2D : Component
+    {
+    }
+
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
@@ -71,6 +76,8 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        // The project's layer collision matrix: worn ground only marks the floor and stops nothing.
+        static readonly int noCollisionLayers = 1 << LayerMask.NameToLayer("Wornground");
 
         static List<Collider2D> Colliders(int layerMask)
         {
@@ -154,11 +161,38 @@ namespace UnityEngine
             return aMin.x < bMax.x && aMax.x > bMin.x && aMin.y < bMax.y && aMax.y > bMin.y;
         }
 
-        /// <summary>Each frame: OnTriggerEnter2D to both objects when two colliders start to overlap
-        /// and one is a trigger; OnCollisionStay2D while two solid colliders overlap.</summary>
+        /// <summary>Moves each body with a Rigidbody2D out of every other solid collider its solid
+        /// collider overlaps, along the axis of least overlap. Returns the pairs moved apart.</summary>
+        static HashSet<(Collider2D, Collider2D)> Separate(List<Collider2D> all)
+        {
+            HashSet<(Collider2D, Collider2D)> separated = new HashSet<(Collider2D, Collider2D)>();
+            foreach (Collider2D a in all)
+            {
+                if (a.isTrigger || a.GetComponent<Rigidbody2D>() == null || (noCollisionLayers & (1 << a.gameObject.layer)) != 0)
+                    continue;
+                foreach (Collider2D b in all)
+                {
+                    if (b.isTrigger || b.gameObject == a.gameObject || (noCollisionLayers & (1 << b.gameObject.layer)) != 0
+                        || !Overlap(a.WorldBounds, b.WorldBounds, false))
+                        continue;
+                    Bounds p = a.WorldBounds, q = b.WorldBounds;
+                    float left = p.max.x - q.min.x, right = q.max.x - p.min.x, down = p.max.y - q.min.y, up = q.max.y - p.min.y;
+                    float dx = left < right ? -left : right, dy = down < up ? -down : up;
+                    a.transform.position += Math.Abs(dx) < Math.Abs(dy) ? new Vector3(dx, 0, 0) : new Vector3(0, dy, 0);
+                    separated.Add((a, b));
+                    separated.Add((b, a));
+                }
+            }
+            return separated;
+        }
+
+        /// <summary>Each frame, after moving bodies out of solids: OnTriggerEnter2D to both objects
+        /// when two colliders start to overlap and one is a trigger; OnCollisionStay2D while two solid
+        /// colliders overlap or touch.</summary>
         internal static void SendContactMessages()
         {
             List<Collider2D> all = Colliders(~0);
+            HashSet<(Collider2D, Collider2D)> separated = Separate(all);
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             List<(Collider2D, Collider2D)> entered = new List<(Collider2D, Collider2D)>();
             List<(Collider2D, Collider2D)> staying = new List<(Collider2D, Collider2D)>();
@@ -166,15 +200,17 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    if (a.gameObject == b.gameObject || !Overlap(a.WorldBounds, b.WorldBounds, false))
+                    if (a.gameObject == b.gameObject)
                         continue;
                     if (a.isTrigger || b.isTrigger)
                     {
+                        if (!Overlap(a.WorldBounds, b.WorldBounds, false))
+                            continue;
                         now.Add((a, b));
                         if (!touching.Contains((a, b)))
                             entered.Add((a, b));
                     }
-                    else
+                    else if (separated.Contains((a, b)) || Overlap(a.WorldBounds, b.WorldBounds, true))
                         staying.Add((a, b));
                 }
             touching.Clear();

@@ -53,11 +53,22 @@ public class PuzzleAndEffectTests : SceneTest
         Assert.Same(to, from.eastGroundController);
         Assert.True(from.isObjectOn);
 
-        Hold(KeyCode.RightArrow, 27);
-        Assert.True(block.pushing);
-        Step(60);
+        // At walking speed, held all along: the player stays at the block's face, which stops it
+        // once the block has no tile left to slide to.
+        w.Movement.speed = 2f;
+        Input.SetKey(KeyCode.RightArrow, true);
+        for (int frame = 1; frame <= 120; frame++)
+        {
+            Step();
+            Assert.True(w.Player.transform.position.x + 0.25f <= block.transform.position.x - 0.25f + 1e-4f, "player inside the block at frame " + frame);
+            if (frame == 27)
+                Assert.True(block.pushing);
+        }
+        Input.SetKey(KeyCode.RightArrow, false);
+        Step(30);
 
         Assert.Equal(new Vector3(0.5f, 0, 0), block.transform.position);
+        Assert.Equal(0f, w.Player.transform.position.x, 3);
         Assert.False(block.pushing);
         Assert.False(from.isObjectOn);
         Assert.True(to.isObjectOn);

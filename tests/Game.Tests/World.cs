@@ -146,6 +146,7 @@ public class World
         w.PlayerAnim = w.Player.AddComponent<Animator>();
         w.PlayerAudio = w.Player.AddComponent<AudioSource>();
         w.Player.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+        w.Player.AddComponent<Rigidbody2D>();
         w.Movement = Add<PlayerMovement>(w.Player, m =>
         {
             m.speed = 2f;
