@@ -166,16 +166,18 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> Separate(List<Collider2D> all)
         {
             HashSet<(Collider2D, Collider2D)> separated = new HashSet<(Collider2D, Collider2D)>();
+            bool Solid(Collider2D c) { return !c.isTrigger && (noCollisionLayers & (1 << c.gameObject.layer)) == 0; }
             foreach (Collider2D a in all)
             {
-                if (a.isTrigger || a.GetComponent<Rigidbody2D>() == null || (noCollisionLayers & (1 << a.gameObject.layer)) != 0)
+                if (!Solid(a) || a.GetComponent<Rigidbody2D>() == null)
                     continue;
                 foreach (Collider2D b in all)
                 {
-                    if (b.isTrigger || b.gameObject == a.gameObject || (noCollisionLayers & (1 << b.gameObject.layer)) != 0
-                        || !Overlap(a.WorldBounds, b.WorldBounds, false))
+                    if (!Solid(b) || b.gameObject == a.gameObject)
                         continue;
                     Bounds p = a.WorldBounds, q = b.WorldBounds;
+                    if (!Overlap(p, q, false))
+                        continue;
                     float left = p.max.x - q.min.x, right = q.max.x - p.min.x, down = p.max.y - q.min.y, up = q.max.y - p.min.y;
                     float dx = left < right ? -left : right, dy = down < up ? -down : up;
                     a.transform.position += Math.Abs(dx) < Math.Abs(dy) ? new Vector3(dx, 0, 0) : new Vector3(0, dy, 0);
