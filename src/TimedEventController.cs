@@ -10,7 +10,7 @@ public class TimedEventListNode
     /// minute.
     /// </summary>
     public int eventTimeInMinutes { get; private set; } //Should only ever  get set in the constructor
-    public TimedEventListNode next { get; private set; } //Should only get set here and in CreateEvent
+    public TimedEventListNode next { get; private set; } //Should only get set here, in CreateEvent and in CheckEvents
     EventDelegate timedEvents;
 
     public TimedEventListNode()
@@ -81,7 +81,8 @@ public class TimedEventController : MonoBehaviour
     {
         bool next = true;
         // Runs every node whose time has passed, so a large clock jump fires several nodes in one
-        // call; each node fires once, since the pointer only moves forward.
+        // call; each node fires once, since a fired node leaves the list and the pointer only
+        // moves forward.
         while (next)
         {
             next = false;
@@ -91,6 +92,7 @@ public class TimedEventController : MonoBehaviour
                 if (currentEventNode.eventTimeInMinutes <= curMinute)
                 {
                     currentEventNode.CallTimedEvents();
+                    timedEventNodeHead.AssignNextNode(currentEventNode.next);
                     currentEventNode = currentEventNode.next;
                     next = true;
                 }
@@ -113,6 +115,12 @@ public class TimedEventController : MonoBehaviour
         {
             TimedEventListNode newNode = new TimedEventListNode(newEventTimeHours, newEventTimeMinutes, functionsToAdd, assumedLocation.next);
             assumedLocation.AssignNextNode(newNode);
+            // Once the head has fired, the pointer is the head's next node, so a node linked in
+            // front of it becomes the next one due.
+            if (assumedLocation == timedEventNodeHead && currentEventNode != timedEventNodeHead)
+            {
+                currentEventNode = newNode;
+            }
         }
     }
 

@@ -27,5 +27,13 @@ public class TimedEventControllerTests : SceneTest
         timetable.CheckEvents(9 * 60 + 5);
         timetable.CheckEvents(23 * 60);
         Assert.Equal(new[] { "7:15 a", "7:15 b", "8:30", "9:00" }, fired);
+
+        // Events created after the pointer has passed their place or reached the end still fire.
+        timetable.CreateEvent(23, 50, () => fired.Add("23:50"));
+        timetable.CheckEvents(23 * 60 + 10);
+        timetable.CreateEvent(23, 20, () => fired.Add("23:20"));
+        timetable.CheckEvents(23 * 60 + 30);
+        timetable.CheckEvents(23 * 60 + 55);
+        Assert.Equal(new[] { "7:15 a", "7:15 b", "8:30", "9:00", "23:20", "23:50" }, fired);
     }
 }
