@@ -14,6 +14,7 @@ public class ActionItemDialogue : MonoBehaviour
     public string dialogueText;
     public questItemTypes item;
     QuestItem newItem;
+    bool obtained;
 
     private void Start() {
         //destroys instantly if camera already obtained
@@ -24,13 +25,17 @@ public class ActionItemDialogue : MonoBehaviour
 
     //New Action Script that automatically adds dialogue to the item it sets
     public void Action(){
+        // The item is given once; later interactions do nothing.
+        if (obtained) {
+            return;
+        }
+        obtained = true;
         Dialogue = DialogueText.Instance;
         DialogueBox = GameObject.FindGameObjectWithTag("Dialogue Box");
         // The item is created below before the coroutine's first wait ends, so newItem is set by
         // the time the name is shown.
         StartCoroutine(Wait());
         newItem = new QuestItem(item);
-        // Nothing prevents a second pickup, so pressing again adds a duplicate item.
         Game.current.questItems.Add(newItem);
         if(item == questItemTypes.YoukaiCamera){
             Game.current.triggerCameraObtained = true;

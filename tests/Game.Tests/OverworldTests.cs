@@ -297,6 +297,9 @@ public class OverworldTests : SceneTest
         Assert.Equal(new List<string> { "* An old camera lies on the desk.", "* You have received the Youkai Camera" }, ReadAll(w));
         Assert.True(Game.current.triggerCameraObtained);
         Assert.Equal(new[] { questItemTypes.Glass, questItemTypes.YoukaiCamera }, Game.current.questItems.ConvertAll(q => q.type));
+        Press(KeyCode.Z);
+        Assert.False(w.Dialogue.showingText);
+        Assert.Equal(2, Game.current.questItems.Count);
 
         Scene("Hallway", () => World.Overworld(Vector3.zero));
         Load("Hallway");
