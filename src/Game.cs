@@ -74,7 +74,7 @@ public class Game
     public bool snowVillageStarted;                 //All puzzles complete
     public bool snowVillageFinishedScene1;          //Complete first puzzle in scene 1
     public bool snowVillageFinishedScene2;          //Complete second puzzle in scene 2
-    //Check scene 3 snowVillagePuzzle3 dialogue            //Complete first puzzle in scene 3
+    public bool snowVillageFinishedScene3;          //Complete first puzzle in scene 3
     //Check scene 4 BoatPuzzle dialogue            //Complete second puzzle in scene 4
     public bool snowVillageFinishedScene6;          //Complete second puzzle in scene 4
     public bool snowVillageCompleted;

@@ -146,6 +146,26 @@ public class SnowVillageCutSceneController : MonoBehaviour
                 }
             }
 
+            if (Game.current.snowVillageFinishedScene3)
+            {
+                // trigger off; move cart; enemies off; snow; next triggers on
+                allTriggers[2].GetComponent<BoxCollider2D>().enabled = false;
+                cart1.position = cart1TargetPosition2;
+                foreach(GameObject obj in enemies)
+                {
+                    obj.SetActive(false);
+                }
+                foreach(ParticleSystem sys in snow)
+                {
+                    var temp = sys.emission;
+                    temp.rate = new ParticleSystem.MinMaxCurve(70);
+                }
+                foreach(GameObject obj in toggledTriggers)
+                {
+                    obj.SetActive(true);
+                }
+            }
+
             if (Game.current.snowVillageFinishedScene6)
             {
                 // trigger off; snow; grand valkyrie on; play scene 7
@@ -306,7 +326,7 @@ public class SnowVillageCutSceneController : MonoBehaviour
         enemyNPCMovements[4].StartCoroutine("GetToPath");
         enemyNPCMovements[4].GetComponent<SpriteRenderer>().enabled = true;
 
-        yield return new WaitUntil(() => scene1PathProgression > 0.75f);
+        yield return new WaitUntil(() => scene1PathProgression > 0.9f);
         enemyNPCMovements[5].StartCoroutine("GetToPath");
         enemyNPCMovements[5].GetComponent<SpriteRenderer>().enabled = true;
         
@@ -556,6 +576,7 @@ public class SnowVillageCutSceneController : MonoBehaviour
         ScreenFader.Instance.StartCoroutine("FadeToClear");
         yield return new WaitUntil(() => !ScreenFader.Instance.isFading);
 
+        Game.current.snowVillageFinishedScene3 = true;
         PlayerMovement.Instance.inCutscene = false;
     }
 

@@ -143,6 +143,7 @@ public class SnowVillageTests : SceneTest
         Assert.All(enemies, e => Assert.False(e.activeSelf));
         Assert.True(triggers[3].activeSelf);
         Assert.Equal(new Vector3(3, 12, 0), cart1.position);
+        Assert.True(game.snowVillageFinishedScene3);
 
         Assert.Equal(new List<string> { "* Fierce gusts of wind kick up even more snow" }, Trigger(4, () => !w.Movement.inCutscene));
         Assert.Equal(90f, flakes.emission.rate.constant);
@@ -190,6 +191,15 @@ public class SnowVillageTests : SceneTest
         Assert.Equal(40f, flakes.emission.rate.constant);
         Assert.All(enemies, e => Assert.True(e.GetComponent<NPCMovement>().canMove));
         Assert.False(w.Movement.inCutscene);
+
+        game.snowVillageFinishedScene3 = true;
+        Load("Snow Village");
+        Step();
+        Assert.False(triggers[2].GetComponent<BoxCollider2D>().enabled);
+        Assert.True(triggers[3].activeSelf);
+        Assert.All(enemies, e => Assert.False(e.activeSelf));
+        Assert.Equal(new Vector3(3, 12, 0), cart1.position);
+        Assert.Equal(70f, flakes.emission.rate.constant);
 
         game.snowVillageStarted = false;
         game.snowVillageCompleted = true;
