@@ -345,7 +345,7 @@ public class CherryBlossomCutSceneController : MonoBehaviour
         shouldDance = true;
         foreach (GameObject wisp in wisps)
         {
-            wisp.GetComponent<Animator>().SetBool("iswalking", false);
+            wisp.GetComponent<Animator>().SetBool("iswalking", true);
         }
         largeWisp.GetComponent<Animator>().SetFloat("input_x", 0);
         largeWisp.GetComponent<Animator>().SetFloat("input_y", -1);

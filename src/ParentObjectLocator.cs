@@ -45,7 +45,10 @@ public class ParentObjectLocator : MonoBehaviour
 
     void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
 }

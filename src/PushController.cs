@@ -62,15 +62,15 @@ public class PushController : MonoBehaviour
 
         // The post-increment counts the frame before the test, so the loop ends once 25 frames
         // pass, time runs out, or the player turns. Reaching the frame limit first is the only
-        // success path.
+        // success path, and the only one that leaves contactFrames above the limit.
         while (contactFrames++ < contactLimit && (deltaTime += Time.deltaTime) < pushTimeLimit && PlayerMovement.Instance.movingDirection == pushDirection)
         {
             yield return new WaitForEndOfFrame();
         }
 
-        // Timing out or changing direction leaves contactFrames below the limit, which falls
+        // Timing out or changing direction leaves contactFrames at most at the limit, which falls
         // through to clearing pushing.
-        if (contactFrames >= contactLimit)
+        if (contactFrames > contactLimit)
         {
             switch (pushDirection)
             {
@@ -82,7 +82,7 @@ public class PushController : MonoBehaviour
                         && !currentWorngroundController.northGroundController.isObjectOn)
                     {
                         // The old tile is released and the new one claimed before the slide
-                        // starts; the new tile is only marked occupied once the slide ends.
+                        // starts; Push marks the new tile occupied as the slide starts.
                         currentWorngroundController.ObjectMovedOff();
                         currentWorngroundController = currentWorngroundController.northGroundController;
                         StartCoroutine("Push", new Vector3(0f, 0.5f, 0f));
@@ -152,6 +152,8 @@ public class PushController : MonoBehaviour
     /// </summary>
     IEnumerator Push(Vector3 deltaPosition)
     {
+        // The new tile is taken at once, so no other block is pushed onto it during the slide.
+        currentWorngroundController.isObjectOn = true;
         Vector3 startPosition = transform.position;
         Vector3 targetPosition = startPosition + deltaPosition;
         float targetDistance = deltaPosition.magnitude;

@@ -8,7 +8,8 @@ public class SimpleBlit : MonoBehaviour
 
     void Awake()
     {
-        TransitionMaterial.SetFloat("_Cutoff", 0);
+        if (TransitionMaterial != null)
+            TransitionMaterial.SetFloat("_Cutoff", 0);
     }
 	void OnRenderImage(RenderTexture src, RenderTexture dst)
 	{

@@ -87,6 +87,8 @@ public class WorngroundController : MonoBehaviour
     {
         while (true)
         {
+            // Cleared on every check and set again below while the player stands on the plate.
+            isPlayerOn = false;
             if ((col = Physics2D.OverlapArea(new Vector2(transform.position.x - 0.15f, transform.position.y + 0.125f), new Vector2(transform.position.x + 0.15f, transform.position.y + 0.12f), 1 << LayerMask.NameToLayer("Default"))) != null)
             {
                 // Only an object named Player turns the plate on; anything else in the strip does
