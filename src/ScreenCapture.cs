@@ -27,12 +27,17 @@ public class ScreenCapture : MonoBehaviour
 
     public static string ScreenShotName()
     {
-        // Photo names are the current file count plus one, followed by the shown location text, so
-        // deleting a photo can make a later name repeat an older one.
-        return string.Format("{0}/{1}/{2}_{3}.png",
-                Application.persistentDataPath, Game.current.photoDirectoryName,
-                Directory.GetFiles(Application.persistentDataPath + "/" + Game.current.photoDirectoryName).Length + 1,
-                               LocationBoxController.Instance.GetComponentInChildren<Text>().text);
+        // Photo names are a number followed by the shown location text. The number starts at the
+        // file count plus one and moves past any name taken here or among the saved photos, so a
+        // new photo never overwrites an older one.
+        string folder = Application.persistentDataPath + "/" + Game.current.photoDirectoryName;
+        string location = LocationBoxController.Instance.GetComponentInChildren<Text>().text;
+        int number = Directory.GetFiles(folder).Length + 1;
+        while (File.Exists(string.Format("{0}/{1}_{2}.png", folder, number, location)) || File.Exists(string.Format("{0}S/{1}_{2}.png", folder, number, location)))
+        {
+            number++;
+        }
+        return string.Format("{0}/{1}_{2}.png", folder, number, location);
     }
 
     public void TakeHiResShotHelper()
@@ -65,10 +70,10 @@ public class ScreenCapture : MonoBehaviour
 
         //save the bytes of the screenshot
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         var filename = ScreenShotName();
 
-        // The file written is a capture of the screen, not the bytes encoded just above.
-        Application.CaptureScreenshot(filename);
+        File.WriteAllBytes(filename, bytes);
         Debug.Log(string.Format("Took screenshot to: {0}", filename));
 
         //Wait for animations to play

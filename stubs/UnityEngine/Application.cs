@@ -59,11 +59,6 @@ namespace UnityEngine
         {
             Engine.QuitRequested = true;
         }
-
-        public static void CaptureScreenshot(string filename)
-        {
-            File.WriteAllBytes(filename, Png.Blank(Screen.width, Screen.height));
-        }
     }
 
     /// <summary>Writes a valid all-black RGB PNG; nothing is rendered here.</summary>

@@ -1,3 +1,5 @@
+using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -223,7 +225,10 @@ public class MenuTests : SceneTest
         Press(KeyCode.Z);
         Assert.False(Controller.inMenu);
         Assert.True(w.Movement.inCutscene);
-        Assert.True(File.Exists(dataPath + "/" + game.photoDirectoryName + "/1_Saigyou Ayakashi.png"));
+        // The file holds the camera's render at the photo resolution.
+        byte[] photo = File.ReadAllBytes(dataPath + "/" + game.photoDirectoryName + "/1_Saigyou Ayakashi.png");
+        Assert.Equal(w.Capture.resWidth, BinaryPrimitives.ReadInt32BigEndian(photo.AsSpan(16)));
+        Assert.Equal(w.Capture.resHeight, BinaryPrimitives.ReadInt32BigEndian(photo.AsSpan(20)));
         Seconds(0.6f);
         Assert.True(w.Capture.GetComponent<Animator>().GetBool("TakePicture"));
         Assert.True(Controller.inMenu);
@@ -233,6 +238,12 @@ public class MenuTests : SceneTest
         Press(KeyCode.Z);
         Seconds(0.6f);
         Assert.True(File.Exists(dataPath + "/" + game.photoDirectoryName + "/2_Saigyou Ayakashi.png"));
+
+        // Saving moves the photos out of the folder; the next one still gets a new number.
+        SaveLoad.Save();
+        Press(KeyCode.Z);
+        Seconds(0.6f);
+        Assert.True(File.Exists(dataPath + "/" + game.photoDirectoryName + "/3_Saigyou Ayakashi.png"));
 
         w.Player.transform.position = new Vector3(2, 3, 0);
         Press(KeyCode.X);
