@@ -35,6 +35,12 @@ public class ItemMenuListBlocksController : MonoBehaviour
 
         currentBlocks.Clear();
 
+        // Undoes the previous scroll, 200 per row, so a shorter list shows from its top row.
+        grid.GetComponent<RectTransform>().localPosition = new Vector3(grid.GetComponent<RectTransform>().localPosition.x, grid.GetComponent<RectTransform>().localPosition.y - 200 * topMostVisibleGridRow, 0);
+        topMostVisibleGridRow = 0;
+        upArrow.SetActive(false);
+        downArrow.SetActive(false);
+
         foreach (Consumable consumable in Game.current.consumables)
         {
             CreateBlock(consumable.GetName(), consumable.GetName() + ":", consumable.GetDescription(),

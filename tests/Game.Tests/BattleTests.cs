@@ -142,29 +142,42 @@ public class BattleTests : BattleTest
         Game game = Start();
         game.currentHealth = 100;
         game.consumables.Clear();
+        for (int i = 0; i < 8; i++)
+            game.consumables.Add(new Consumable(consumableTypes.weakPotion));
         game.consumables.Add(new Consumable(consumableTypes.potion));
-        game.consumables.Add(new Consumable(consumableTypes.weakPotion));
         Encounter(Wolf);
 
         MainMenu(3);
         Step();
         Assert.True(b.ItemCanvas.activeSelf);
-        Assert.Equal("Restores some health", b.Line.text);
-        Press(KeyCode.DownArrow);
         Assert.Equal("Restores a small amount of health", b.Line.text);
+        for (int i = 0; i < 8; i++)
+            Press(KeyCode.DownArrow);
+        Assert.Equal("Restores some health", b.Line.text);
         Press(KeyCode.X);
         Assert.False(b.ItemCanvas.activeSelf);
         Assert.Equal(BattleState.MainMenu, b.Turn.currentBattleState);
 
         MainMenu(3);
         Step();
+        for (int i = 0; i < 8; i++)
+            Press(KeyCode.DownArrow);
         Press(KeyCode.Z);
         Assert.Equal(200, game.currentHealth);
-        Assert.Equal(consumableTypes.weakPotion, Assert.Single(game.consumables).type);
+        Assert.Equal(8, game.consumables.Count);
+        Assert.All(game.consumables, c => Assert.Equal(consumableTypes.weakPotion, c.type));
         Assert.False(b.ItemCanvas.activeSelf);
         Assert.Equal(new List<string> { "* Used potion to restore some health", "* The Feral Wolf leaps towards you!" }, ReadAll(b.Line));
         Step();
         Assert.Equal(BattleState.EnemyAttack, b.Turn.currentBattleState);
+
+        // The list was scrolled to the potion; the eight left fit and show from the top row.
+        PlayAttack(Miss);
+        MainMenu(3);
+        Step();
+        ItemMenuListBlocksController items = ItemMenuListBlocksController.menuListBlocksController;
+        Assert.Equal(0f, items.grid.GetComponent<RectTransform>().localPosition.y);
+        Assert.False(items.upArrow.activeSelf);
     }
 
     [Fact]
