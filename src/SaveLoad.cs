@@ -31,8 +31,14 @@ public static class SaveLoad
         {
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(Application.persistentDataPath + "/savedGames.hymn", FileMode.Open);
-            savedGames = (List<Game>)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                savedGames = (List<Game>)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
     }
 
