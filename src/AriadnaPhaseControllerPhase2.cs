@@ -46,7 +46,7 @@ public class AriadnaPhaseControllerPhase2 : BasePhaseController
             {
                 for (int i = 0; i < terrainGrabbag.Length; i++)
                 {
-                    terrainGrabbagList.Insert(UnityEngine.Random.Range(0, terrainGrabbagList.Count), terrainGrabbag[i]);
+                    terrainGrabbagList.Insert(UnityEngine.Random.Range(0, terrainGrabbagList.Count + 1), terrainGrabbag[i]);
                 }
             }
 

@@ -56,7 +56,7 @@ public class Phase
     {
         for (int i = 0; i < attackGrabbag.Length; i++)
         {
-            attackGrabbagList.Insert(Random.Range(0, attackGrabbagList.Count), attackGrabbag[i]);
+            attackGrabbagList.Insert(Random.Range(0, attackGrabbagList.Count + 1), attackGrabbag[i]);
         }
     }
 }

@@ -32,9 +32,14 @@ public class SongData
         Stream stream = new FileStream(Application.persistentDataPath + Path.DirectorySeparatorChar + name + ".rthm",
                                        FileMode.Create, FileAccess.Write, FileShare.None);
 
-        formatter.Serialize(stream, this);
-
-        stream.Close();
+        try
+        {
+            formatter.Serialize(stream, this);
+        }
+        finally
+        {
+            stream.Close();
+        }
 
     }
 
@@ -44,9 +49,15 @@ public class SongData
         Stream stream = new FileStream(Application.persistentDataPath + Path.DirectorySeparatorChar + name + ".rthm",
                                        FileMode.Open, FileAccess.Read, FileShare.Read);
 
-        SongData sd = (SongData)formatter.Deserialize(stream);
-
-        stream.Close();
+        SongData sd;
+        try
+        {
+            sd = (SongData)formatter.Deserialize(stream);
+        }
+        finally
+        {
+            stream.Close();
+        }
 
         return sd;
     }

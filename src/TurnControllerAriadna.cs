@@ -232,12 +232,13 @@ public class TurnControllerAriadna : TurnController
                 }
                 else if(selectionAct == 2)
                 {
-                    // The player follows Ariadna into her current memory, and the saved arrow
-                    // damage, zeroed by a memory change, comes back.
+                    // The player follows Ariadna into her current memory: the saved arrow
+                    // damage, zeroed by a memory change, comes back and her sprite is solid again.
                     currentPlayerDimension = currentAriadnaDimension;
                     int dimension = (currentPlayerDimension == Dimension.Player) ? 0 : 1;
                     DialogueBox.DisplayText(ACTOption2Dialogue[dimension]);
                     DDRGeneration.Instance.currentAttacksIndividualArrowDamage = playerArrowDamage;
+                    EnemyImage.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
                 }
                 else if (selectionAct == 3)
                 {
