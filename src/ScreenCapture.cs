@@ -33,11 +33,12 @@ public class ScreenCapture : MonoBehaviour
         string folder = Application.persistentDataPath + "/" + Game.current.photoDirectoryName;
         string location = LocationBoxController.Instance.GetComponentInChildren<Text>().text;
         int number = Directory.GetFiles(folder).Length + 1;
-        while (File.Exists(string.Format("{0}/{1}_{2}.png", folder, number, location)) || File.Exists(string.Format("{0}S/{1}_{2}.png", folder, number, location)))
+        string name = string.Format("{0}_{1}.png", number, location);
+        while (File.Exists(folder + "/" + name) || File.Exists(folder + "S/" + name))
         {
-            number++;
+            name = string.Format("{0}_{1}.png", ++number, location);
         }
-        return string.Format("{0}/{1}_{2}.png", folder, number, location);
+        return folder + "/" + name;
     }
 
     public void TakeHiResShotHelper()
