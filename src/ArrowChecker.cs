@@ -214,6 +214,6 @@ public class ArrowChecker : MonoBehaviour {
         }
         // arrowHitSprites is indexed by the numeric HitTypes value, so its order must follow the
         // enum.
-        GameObject spawnedObject = (GameObject)Instantiate(arrowHitSprites[(int)spriteType], spawnLocation, Quaternion.identity);
+        GameObject spawnedObject = Instantiate(arrowHitSprites[(int)spriteType], spawnLocation, Quaternion.identity);
     }
 }

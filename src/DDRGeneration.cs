@@ -196,18 +196,18 @@ public class DDRGeneration : MonoBehaviour {
     {
         // Spawned far off screen so it does not show at the origin before MoveArrow first places
         // it.
-        GameObject spawnedObj = (GameObject)Instantiate(arrowPrefab, new Vector3(-1000, -1000, 0f), Quaternion.identity);
+        GameObject spawnedObj = Instantiate(arrowPrefab, new Vector3(-1000, -1000, 0f), Quaternion.identity);
         spawnedObj.transform.SetParent(arrowsParent.transform, false);
 
-        Arrow diamondParams = spawnedObj.GetComponent<Arrow>();
+        Arrow arrow = spawnedObj.GetComponent<Arrow>();
         // Path length is treated as 30 frames per second. For example, 45 frames gives 1.5 s.
-        diamondParams.arrowPathTimeInSeconds = (float)currentArrowPathLengthInFrames / 30.0f;
+        arrow.arrowPathTimeInSeconds = currentArrowPathLengthInFrames / 30.0f;
         // Each lane is picked with equal 25% chance.
         float randomNum = Random.value;
         if (randomNum < .25f)
         {   
-            diamondParams.arrowPath = currentArrowPaths[0];
-            diamondParams.arrowType = ArrowTypes.North;
+            arrow.arrowPath = currentArrowPaths[0];
+            arrow.arrowType = ArrowTypes.North;
             spawnedObj.GetComponent<SpriteRenderer>().sprite = currentArrowSprites[0];
             // Appending in spawn order keeps the lane list aligned with Arrow.DestroyArrow, which
             // removes index 0.
@@ -215,22 +215,22 @@ public class DDRGeneration : MonoBehaviour {
         }
         else if (randomNum < .5f)
         {
-            diamondParams.arrowPath = currentArrowPaths[1];
-            diamondParams.arrowType = ArrowTypes.East;
+            arrow.arrowPath = currentArrowPaths[1];
+            arrow.arrowType = ArrowTypes.East;
             spawnedObj.GetComponent<SpriteRenderer>().sprite = currentArrowSprites[1];
             ArrowChecker.Instance.arrows[1].Add(spawnedObj);
         }
         else if (randomNum < .75f)
         {
-            diamondParams.arrowPath = currentArrowPaths[2];
-            diamondParams.arrowType = ArrowTypes.South;
+            arrow.arrowPath = currentArrowPaths[2];
+            arrow.arrowType = ArrowTypes.South;
             spawnedObj.GetComponent<SpriteRenderer>().sprite = currentArrowSprites[2];
             ArrowChecker.Instance.arrows[2].Add(spawnedObj);
         }
         else
         {
-            diamondParams.arrowPath = currentArrowPaths[3];
-            diamondParams.arrowType = ArrowTypes.West;
+            arrow.arrowPath = currentArrowPaths[3];
+            arrow.arrowType = ArrowTypes.West;
             spawnedObj.GetComponent<SpriteRenderer>().sprite = currentArrowSprites[3];
             ArrowChecker.Instance.arrows[3].Add(spawnedObj);
         }

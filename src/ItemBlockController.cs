@@ -25,7 +25,7 @@ public class ItemBlockController : MonoBehaviour, ISelectHandler
     public void OnSelect(BaseEventData eventData)
     {
         ItemMenuListBlocksController.menuListBlocksController.UpdateGridHeight(this.gameObject);
-        ItemMenuController.menuController.Dialogue.SetText(this.gameObject.GetComponent<ItemBlockController>().descriptionBodyString);
+        ItemMenuController.menuController.Dialogue.SetText(descriptionBodyString);
         ItemMenuListBlocksSelectionController.menuListBlocksSelectionController.ChangeSelection(this.gameObject);
     }
 

@@ -59,27 +59,27 @@ public class ItemMenuListBlocksController : MonoBehaviour
     private void CreateBlock(string blockText, string descriptionHeaderString, string descriptionBodyString, KeyCode[] keys, KeyPressDelegate[] keyDelegates)
     {
         //Create the gameobject, get its item block controller, and later set its parent to the grid
-        GameObject go = Instantiate(blockPrefab);
-        ItemBlockController i = go.GetComponent<ItemBlockController>();
+        GameObject block = Instantiate(blockPrefab);
+        ItemBlockController blockController = block.GetComponent<ItemBlockController>();
 
         //Set the text, controller's header and body strings
-        i.blockText.text = blockText;
-        i.descriptionHeaderString = descriptionHeaderString;
-        i.descriptionBodyString = descriptionBodyString;
+        blockController.blockText.text = blockText;
+        blockController.descriptionHeaderString = descriptionHeaderString;
+        blockController.descriptionBodyString = descriptionBodyString;
 
         //Register the keys and their actions
         if (keys != null)
         {
             for (int k = 0; k < keys.Length; k++)
             {
-                i.inputKeys.Add(keys[k]);
-                i.inputKeyDelegates.Add(keyDelegates[k]);
+                blockController.inputKeys.Add(keys[k]);
+                blockController.inputKeyDelegates.Add(keyDelegates[k]);
             }
         }
 
-        go.transform.SetParent(grid.transform, false);
+        block.transform.SetParent(grid.transform, false);
 
-        currentBlocks.Add(go);
+        currentBlocks.Add(block);
     }
 
     public void UpdateGridHeight(GameObject selectedBlock)
