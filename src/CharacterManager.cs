@@ -66,7 +66,7 @@ public class CharacterManager : MonoBehaviour {
     /// </summary>
     void Update()
     {
-        PlayerHPText.GetComponent<Text>().text = Game.current.currentHealth.ToString() + "/" + Game.current.maxHealth.ToString() + " HP";
-        EnemyHPText.GetComponent<Text>().text = enemyCurrentHealth.ToString() + "/" + enemyMaxHealth.ToString() + " HP";
+        PlayerHPText.text = Game.current.currentHealth.ToString() + "/" + Game.current.maxHealth.ToString() + " HP";
+        EnemyHPText.text = enemyCurrentHealth.ToString() + "/" + enemyMaxHealth.ToString() + " HP";
     }
 }

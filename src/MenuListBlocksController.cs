@@ -122,9 +122,8 @@ public class MenuListBlocksController : MonoBehaviour
                 }
                 break;
             case MenuState.EnemyEncyclopedia:
-                // Walks enemy types 0 to 7 by cast, so this bound must match the number of
-                // EnemyTypes values.
-                for (int i = 0; i < 8; i++) {
+                // Walks every enemy type by cast, up to the EnemyTypesCount marker.
+                for (int i = 0; i < (int)EnemyTypes.EnemyTypesCount; i++) {
                     // Seen enemies show full details; unseen ones show "???" with a black
                     // silhouette of the same sprite.
                     if (Game.current.bestiaryInfo.Contains((EnemyTypes)i)) {
@@ -248,7 +247,7 @@ public class MenuListBlocksController : MonoBehaviour
         }
 
         //Down Arrows
-        if (topMostVisibleGridRow + 3 < Mathf.CeilToInt((float)currentBlocks.Count / 2f) - 1) {
+        if (topMostVisibleGridRow + 3 < Mathf.CeilToInt(currentBlocks.Count / 2f) - 1) {
             downArrow.SetActive(true);
         }
         else {
