@@ -52,8 +52,8 @@ public class TimedEventListNode
     }
 }
 
-//Mimics a linked list â??head -> [t, f1] -> [t, f2] -> ...
-//Head is assumed to have a time of 0
+//Mimics a linked list: head -> [t, f1] -> [t, f2] -> ...
+//Head has a time of -1, before any event
 //t is the time of the event, where the total time is in minutes
 //Each node is given a list of events to call
 //When a node is called, run through the list of events (in order of insertion)

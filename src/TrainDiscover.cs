@@ -12,14 +12,14 @@ public class TrainDiscover : MonoBehaviour
             
             // Duplicate check compares enum names as strings, so each stop is added and announced
             // only on its first trigger, however often the player re-enters it.
-            bool flag = false;
+            bool alreadyUnlocked = false;
             TrainStops curStop = col.gameObject.GetComponent<TrainStationController>().trainStop;
-            foreach (TrainStops e in Game.current.unlockedStops) {
-                if (e.ToString() == curStop.ToString()) {
-                    flag = true;
+            foreach (TrainStops stop in Game.current.unlockedStops) {
+                if (stop.ToString() == curStop.ToString()) {
+                    alreadyUnlocked = true;
                 }
             }
-            if (flag == false) {
+            if (alreadyUnlocked == false) {
                 Game.current.unlockedStops.Add(curStop);
                 // The message is shown only for a newly added stop, never on revisits.
                 Dialogue.DisplayText("* You've discovered the " + curStop.ToString() + " Train Stop", DialogueBox);

@@ -16,7 +16,7 @@ public class TrainStationController : MonoBehaviour
     public GameObject deathTrainPrefab;
     #endregion
 
-    #region Vair
+    #region Next Train
     public TrainTypes nextTrainType = TrainTypes.Default;
     public int nextTrainHour;
     public int nextTrainMinute;
