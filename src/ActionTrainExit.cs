@@ -16,14 +16,14 @@ public class ActionTrainExit : MonoBehaviour
         switch (InsideTrainController.Instance.currentStop)
         {
             case TrainStops.WorldsEnd:
-                // Both Forest stops load the same scene and pass the stop so the player is placed
-                // by it.
                 SceneLoader.Instance.LoadSceneWhenPlayerGetOutAtStationHelper("World's End Station", TrainStops.WorldsEnd);
                 break;
             case TrainStops.SnowVillage:
                 SceneLoader.Instance.LoadSceneWhenPlayerGetOutAtStationHelper("Snow Village", TrainStops.SnowVillage);
                 break;
             case TrainStops.ForestSouth:
+                // Both Forest stops load the same scene and pass the stop so the player is placed
+                // by it.
                 SceneLoader.Instance.LoadSceneWhenPlayerGetOutAtStationHelper("Forest", TrainStops.ForestSouth);
                 break;
             case TrainStops.ForestNorth:
