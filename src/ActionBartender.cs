@@ -8,7 +8,6 @@ public class ActionBartender: MonoBehaviour {
     private DialogueText Dialogue;
     private GameObject DialogueBox;
     Animator anim;
-    private Consumable newItem;
 
     // Use this for initialization
     public void Start() {
@@ -31,8 +30,7 @@ public class ActionBartender: MonoBehaviour {
         if (currentPotions < 8) {
 
             for (; currentPotions < 8;currentPotions++) {
-                newItem = new Consumable(consumableTypes.weakPotion);
-                Game.current.consumables.Add(newItem);
+                Game.current.consumables.Add(new Consumable(consumableTypes.weakPotion));
             }
             Dialogue.DisplayText("* The doll-like bartender hands you a tray of potions", DialogueBox);
         } else {

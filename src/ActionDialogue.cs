@@ -4,7 +4,6 @@ public class ActionDialogue: MonoBehaviour {
     private DialogueText Dialogue;
     private GameObject DialogueBox;
     public string dialogueRepoVariable;
-    private string dialogueText;
 
     // Use this for initialization
     private void Start() {
@@ -15,7 +14,6 @@ public class ActionDialogue: MonoBehaviour {
     public void Action() {
         // Text is fetched on each interaction, not cached in Start, so changes in the repo are
         // picked up.
-        dialogueText = DialogueRepo.Instance.GetDialogue(dialogueRepoVariable);
-        Dialogue.DisplayText(dialogueText, DialogueBox);
+        Dialogue.DisplayText(DialogueRepo.Instance.GetDialogue(dialogueRepoVariable), DialogueBox);
     }
 }

@@ -6,7 +6,6 @@ public class ActionDialogueNewLocation: MonoBehaviour {
     private DialogueText Dialogue;
     private GameObject DialogueBox;
     public string dialogueRepoVariable;
-    private string dialogueText;
     public string sceneName;
     public bool useNewPosition;
     public Vector3 newPosition;
@@ -19,8 +18,7 @@ public class ActionDialogueNewLocation: MonoBehaviour {
     }
 
     public void Action() {
-        dialogueText = DialogueRepo.Instance.GetDialogue(dialogueRepoVariable);
-        Dialogue.DisplayText(dialogueText, DialogueBox);
+        Dialogue.DisplayText(DialogueRepo.Instance.GetDialogue(dialogueRepoVariable), DialogueBox);
         // The coroutine waits for the dialogue to finish, so DisplayText must set showingText
         // before this starts.
         StartCoroutine("Transition");

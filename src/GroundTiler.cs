@@ -14,7 +14,7 @@ public class GroundTiler : MonoBehaviour
         sprite = GetComponent<SpriteRenderer>();
         // The sprite's size at scale 1.
         Vector2 spriteSize = new Vector2((sprite.bounds.size.x / transform.localScale.x), (sprite.bounds.size.y / transform.localScale.y));
-        Vector3 newScale = new Vector3(1f, 1f, 1f);
+        Vector3 newScale = Vector3.one;
 
         // A grid of 0 leaves that axis at its original sprite size.
         if (gridX != 0f)
